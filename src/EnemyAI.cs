@@ -92,7 +92,7 @@ public class EnemyAI : MonoBehaviour
 	{
 		_audio.volume = .6f;
 		_audio.pitch = Random.Range(.98f,1.2f);
-		_audio.PlayOneShot(diesound);
+		_audio.PlayOneShot(hurtsound);
 	}
 
 	public void playdie()
