@@ -125,7 +125,7 @@ public class GameManager : MonoBehaviour {
 		// running while the object exists.
 		while (opacity.a < 255) {
 			opacity.a += Time.deltaTime / duration;
-            winGameBackground.color = opacity;
+            endGameBackground.color = opacity;
 			yield return null;
 		}
 
@@ -137,7 +137,7 @@ public class GameManager : MonoBehaviour {
         while (opacity.a < 170)
         {
             opacity.a += Time.deltaTime / duration;
-            endGameBackground.color = opacity;
+            winGameBackground.color = opacity;
             yield return null;
         }
 
