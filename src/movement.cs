@@ -284,6 +284,7 @@ public class movement : MonoBehaviour {
 
 		}
 		else {
+			velocity = Vector2.zero;
 			if (!swinging && canMove) {
 				Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
@@ -314,6 +315,7 @@ public class movement : MonoBehaviour {
 					if (isRolling) {
 						moveProj *= rollSpeed;
 					}
+					transform.position = Vector2.MoveTowards(transform.position, travelToPoint, moveProj);
 
 					_anim.SetFloat("speed", 1);
 				}
@@ -323,8 +325,8 @@ public class movement : MonoBehaviour {
 			}
 		}
 
-        // Only keyboard mode changes velocity; in mouse mode the last keyboard velocity stays
-        // applied.
+        // Keyboard mode eases velocity toward the input; mouse mode zeroes it and moves the hero
+        // toward travelToPoint itself.
         _body.velocity = velocity;
         Cooldowns();
     }
