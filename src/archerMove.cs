@@ -158,12 +158,12 @@ public class archerMove : MonoBehaviour {
         float angle = AngleLookAt(target, proj.transform.position);
         proj.transform.rotation = Quaternion.Euler(new Vector3(0, 0, angle));
 
-        // Direction scaled to length 100, so the projectile's target point lies along the shot
-        // line.
+        // Direction scaled to length 100 and added to the spawn point, so the projectile's target
+        // point lies 100 units out along the shot line.
         Vector2 to_transform = (target - proj.transform.position).normalized * 100.0f;
 
         ProjectileShot pscript = proj.GetComponent<ProjectileShot>();
-        pscript.targetPoint = to_transform;
+        pscript.targetPoint = (Vector2)proj.transform.position + to_transform;
 
         pscript.PassCharacter(_player);
     }
