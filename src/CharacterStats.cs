@@ -103,6 +103,7 @@ public class CharacterStats : MonoBehaviour {
 				gameOver = true;
 				_controller.PlayDeadSound();
 				_controller.canMove = false;
+				_controller.dead = true;
 			}
 		}
 
