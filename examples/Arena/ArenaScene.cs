@@ -52,7 +52,7 @@ public static class Arena
 		Wall("WallBottom", 22.5f, -7, 27, 1, wall);
 		Wall("WallRight", 36, 0, 1, 15, wall);
 		GameObject fire = Make("FirePit", null, 4, -3);
-		Box(fire, 2, 1.5f, true);
+		Box(fire, 2, 1.2f, true);
 		fire.AddComponent<FireDamage>();
 		Make("Base", fire.transform, 0, -0.5f);
 
