@@ -35,8 +35,6 @@ namespace UnityEngine
 
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-
-		public override string ToString() => $"({x:0.00}, {y:0.00})";
 	}
 
 	public struct Vector3
@@ -65,8 +63,6 @@ namespace UnityEngine
 			float c = (float)Math.Cos(r), s = (float)Math.Sin(r);
 			return new Vector3(x * c - y * s, x * s + y * c, z);
 		}
-
-		public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
 	}
 
 	/// <summary>A rotation about z, which is all that this 2D game turns.</summary>

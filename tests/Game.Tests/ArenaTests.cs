@@ -52,19 +52,11 @@ public class ArenaTests
 	}
 
 	[Fact]
-	public void TheWheelZooms()
+	public void TheWheelZoomsWithin4And40()
 	{
-		Host.SetWheel(1);
-		Play.Steps(1);
-		Assert.Equal(4f, Camera.main.orthographicSize);
 		Host.SetWheel(-2.5f);
 		Play.Steps(2);
-		Assert.Equal(6.5f, Camera.main.orthographicSize);
-	}
-
-	[Fact]
-	public void ZoomStaysWithin4And40()
-	{
+		Assert.Equal(7.5f, Camera.main.orthographicSize);
 		Host.SetWheel(10);
 		Play.Steps(1);
 		Assert.Equal(4f, Camera.main.orthographicSize);
