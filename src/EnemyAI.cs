@@ -19,7 +19,7 @@ public class EnemyAI : MonoBehaviour
 	Animator			_anim;
 	DamagePlayer		_checkPlayerCollision;
 	DamagePlayer		_checkPlayerCollisionCharge;
-	GameObject			_player;
+	GameObject			_playerBase;
 	CharacterStats		_stats;
 	CharacterStats		_playerStats;
 	AudioSource			_audio;
@@ -114,9 +114,9 @@ public class EnemyAI : MonoBehaviour
 		_anim = _graphics.transform.GetComponent<Animator>();
 		_checkPlayerCollision = _graphics.transform.Find("Attack").transform.GetComponent<DamagePlayer>();
 		_checkPlayerCollisionCharge = _graphics.transform.Find("Charge").transform.GetComponent<DamagePlayer>();
-		_player = GameObject.FindGameObjectWithTag("Player").transform.Find("Base").gameObject;
+		_playerBase = GameObject.FindGameObjectWithTag("Player").transform.Find("Base").gameObject;
 		_base = transform.Find("Base").gameObject;
-		_playerStats = _player.transform.parent.transform.GetComponent<CharacterStats>();
+		_playerStats = _playerBase.transform.parent.transform.GetComponent<CharacterStats>();
 		// Vertical gap between the pivot and the feet; used to aim the pivot so the feet reach the
 		// target height.
 		baseOffset = transform.position.y - _base.transform.position.y;
@@ -224,13 +224,13 @@ public class EnemyAI : MonoBehaviour
 		{
 			// Closing the gate 2 units past it also records the checkpoint, each frame until the
 			// fight starts.
-			if (_player.transform.position.x - 2f > _gameManager.closeGate.transform.position.x)
+			if (_playerBase.transform.position.x - 2f > _gameManager.closeGate.transform.position.x)
 			{
 				_gameManager.closeGate.SetActive(true);
 				_gameManager.SetCheckPoint();
 			}
 
-			if ((_player.transform.position.x > _gameManager.startBoss.position.x) && (Vector2.Distance(_player.transform.position, _gameManager.startBoss.position) < 8f))
+			if ((_playerBase.transform.position.x > _gameManager.startBoss.position.x) && (Vector2.Distance(_playerBase.transform.position, _gameManager.startBoss.position) < 8f))
 			{
 				startFight = true;
 				chargeAttackSequence = true;
@@ -265,7 +265,7 @@ public class EnemyAI : MonoBehaviour
 						targetLocation = _gameManager.arenaCenter.transform.position;
 					else
 					{
-						targetLocation = _player.transform.position;
+						targetLocation = _playerBase.transform.position;
 						
 						if (reposition)
 						{
@@ -286,11 +286,11 @@ public class EnemyAI : MonoBehaviour
 
 					// Close enough horizontally (1.3) and just below the target vertically (0.45)
 					// counts as in striking range.
-					bool modwork = Mathf.Abs(_base.transform.position.x - target.x) < 1.3f;
-					bool daddywork = Mathf.Abs(_base.transform.position.y - target.y) < .45f && (_base.transform.position.y < target.y);
+					bool rangeHorizontal = Mathf.Abs(_base.transform.position.x - target.x) < 1.3f;
+					bool rangeVertical = Mathf.Abs(_base.transform.position.y - target.y) < .45f && (_base.transform.position.y < target.y);
 					
 
-					if ((!impatientChecker) && (Vector3.Distance(_base.transform.position, _player.transform.position) < 2f))
+					if ((!impatientChecker) && (Vector3.Distance(_base.transform.position, _playerBase.transform.position) < 2f))
 					{
 						Invoke("ImpatientCheck", impatientTimer);
 						impatientChecker = true;
@@ -298,7 +298,7 @@ public class EnemyAI : MonoBehaviour
 
 
 
-					if (!daddywork)
+					if (!rangeVertical)
 					{
 						// Stuck directly above or below the player: sidestep 3 units for
 						// repositionTimer seconds so a side approach is possible.
@@ -323,7 +323,7 @@ public class EnemyAI : MonoBehaviour
 					}
 					
 
-						if ((!modwork) || (!daddywork))
+						if ((!rangeHorizontal) || (!rangeVertical))
 					{
 						// Distance per physics step; at moveSpeed 5 this is 0.095, the same value
 						// used during the charge wind-up.
@@ -339,15 +339,15 @@ public class EnemyAI : MonoBehaviour
 						}
 						_anim.SetFloat("speed", 1f);
 						
-						Vector2 humyTargetPos = target;
+						Vector2 pivotTargetPos = target;
 						// Only 70% of the base offset is added, so the feet stop slightly short of
 						// the exact target height.
-						humyTargetPos.y += baseOffset * .7f;	//for imperfect base get to target height offset
+						pivotTargetPos.y += baseOffset * .7f;	//for imperfect base get to target height offset
 
-						if (modwork)
-							humyTargetPos.x = transform.position.x;
+						if (rangeHorizontal)
+							pivotTargetPos.x = transform.position.x;
 
-						transform.position = Vector2.MoveTowards(transform.position , humyTargetPos, slowdownFactor);
+						transform.position = Vector2.MoveTowards(transform.position , pivotTargetPos, slowdownFactor);
 					}
 					else if (!reposition)
 					{
@@ -367,24 +367,24 @@ public class EnemyAI : MonoBehaviour
 								Debug.Log("charge!!!");
 								_anim.SetFloat("speed", 0f);
 
-								if (transform.position.x < _player.transform.position.x && !facingRight)
+								if (transform.position.x < _playerBase.transform.position.x && !facingRight)
 									Flip();
-								else if (transform.position.x > _player.transform.position.x && facingRight)
+								else if (transform.position.x > _playerBase.transform.position.x && facingRight)
 									Flip();
 
 
-								Debug.DrawLine(transform.position, _player.transform.position, Color.red);
+								Debug.DrawLine(transform.position, _playerBase.transform.position, Color.red);
 								
 								// Keeps the last two sampled player positions; their difference
 								// gives the player's direction of travel.
 								trajectoryPrediction2 = trajectoryPrediction1;
-								trajectoryPrediction1 = _player.transform.position;
+								trajectoryPrediction1 = _playerBase.transform.position;
 								
 								Vector3 moveDirection = (trajectoryPrediction2 - trajectoryPrediction1).normalized;
 							
 								prediction = trajectoryPrediction1;
 
-								float distanceFromEnemyToPlayer = Vector2.Distance(transform.position,  _player.transform.position);
+								float distanceFromEnemyToPlayer = Vector2.Distance(transform.position,  _playerBase.transform.position);
 
 								// Leads the player by 0.2 × distance along that direction, e.g. 10
 								// units away gives a 2 unit lead.
