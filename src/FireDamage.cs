@@ -24,21 +24,21 @@ void Awake()
 }
 
 	private void OnTriggerEnter2D(Collider2D triggeringCollider) {
-		// Despite its name this is true when the collider is not yet tracked; false skips the add.
-		bool alreadyExists = true;
+		// Stays true only when the collider is not yet tracked, so each collider is added once.
+		bool isNewTarget = true;
 
 		for (int t = 0; t < damageTargets.Count; t++) {
 			if (damageTargets[t].character == triggeringCollider.gameObject) //For enemies not actually attacking when within trail
 			{
-				alreadyExists = false;
+				isNewTarget = false;
 				break;
 			}
 		}	
 
-		if (alreadyExists)
+		if (isNewTarget)
 		{
-			fireDamage newGuy = new fireDamage(time, triggeringCollider.gameObject, damage, fireBase);
-			damageTargets.Add(newGuy);
+			fireDamage newTarget = new fireDamage(time, triggeringCollider.gameObject, damage, fireBase);
+			damageTargets.Add(newTarget);
 		}
 	}
 
