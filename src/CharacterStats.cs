@@ -44,10 +44,10 @@ public class CharacterStats : MonoBehaviour {
 
 		if (isHero) {
 			_controller = GetComponent<PlayerController>();
-			GameObject _heart = GameObject.FindGameObjectWithTag("Life");
+			GameObject _heartHolder = GameObject.FindGameObjectWithTag("Life");
 
-			foreach (Transform _heartf in _heart.transform) {
-				_hearts.Add(_heartf.transform.GetComponent<Image>());
+			foreach (Transform _heart in _heartHolder.transform) {
+				_hearts.Add(_heart.transform.GetComponent<Image>());
 			}
 
 			SetHeartImages();//subtracts the number of hearts by 1 so it wont do a neagtive hearth when using the half.sprite function
