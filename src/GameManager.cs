@@ -54,9 +54,9 @@ public class GameManager : MonoBehaviour {
         if (_checkPoint.passedCheckpoint)
         {
             _player.transform.position = _checkPoint.transform.position;
-            for (int _characters = 0; _characters < charactersToUnpause.Length; _characters++)
+            for (int i = 0; i < charactersToUnpause.Length; i++)
             {
-                charactersToUnpause[_characters].bossFightPaused = false;
+                charactersToUnpause[i].bossFightPaused = false;
             }
         }
 			_archerSummon = transform.Find("ArcherSummon").gameObject;
@@ -109,9 +109,9 @@ public class GameManager : MonoBehaviour {
 	public void SetCheckPoint() {
 		_checkPoint.passedCheckpoint = true;
 
-        for (int _characters = 0; _characters < charactersToUnpause.Length; _characters ++)
+        for (int i = 0; i < charactersToUnpause.Length; i ++)
         {
-            charactersToUnpause[_characters].bossFightPaused = false;
+            charactersToUnpause[i].bossFightPaused = false;
         }
 	}
 
