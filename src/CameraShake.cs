@@ -17,7 +17,7 @@ public class CameraShake : MonoBehaviour
 	{
 		if (camTransform == null)
 		{
-			camTransform = GameObject.FindGameObjectWithTag("MainCamera").transform.GetComponent(typeof(Transform)) as Transform;
+			camTransform = GameObject.FindGameObjectWithTag("MainCamera").transform;
 		}
 	}
 

@@ -74,8 +74,6 @@ namespace UnityEngine
 			return default;
 		}
 
-		public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
-
 		/// <summary>An object that becomes active is awoken then, if it never was.</summary>
 		public void SetActive(bool value)
 		{
@@ -98,7 +96,6 @@ namespace UnityEngine
 		public Transform transform => gameObject.transform;
 
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 	}
 
 	public class Behaviour : Component
