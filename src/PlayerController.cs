@@ -259,8 +259,7 @@ public class PlayerController : MonoBehaviour
 
 			if (Input.GetKeyDown(KeyCode.Space) && !rollBoolCD && !isRolling && !rollQueued && canMove&& !isAttacking)
 			{
-					Vector2 tempRollDirection = new Vector2(Input.GetAxisRaw("Horizontal"),Input.GetAxisRaw("Vertical"));
-					rollDirection = tempRollDirection;
+					rollDirection = new Vector2(Input.GetAxisRaw("Horizontal"),Input.GetAxisRaw("Vertical"));
 					rollQueued = true;
 					Invoke("RollQueueRelease", rollQueueTimer);
 			}
