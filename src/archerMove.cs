@@ -30,7 +30,7 @@ public class archerMove : MonoBehaviour {
     private bool isAttacking = false;
 
     public bool maintainDirection;
-    private bool maintainDirectionBool;
+    private bool maintainDirectionToLeft;
 
     private float shotDelaySpawn = 0.67f;
     private float animationTimer = 0.65f;
@@ -93,11 +93,11 @@ public class archerMove : MonoBehaviour {
                     if (maintainDirection) {
                         // Reuses the side recorded when avoidance began, so the retreat keeps its
                         // direction for the whole window even if the player crosses over.
-                        target.x += maintainDirectionBool ? -12f : 12f;
+                        target.x += maintainDirectionToLeft ? -12f : 12f;
                     }
                     else {
                         maintainDirection = true;
-                        maintainDirectionBool = toLeft;
+                        maintainDirectionToLeft = toLeft;
                         target.x += toLeft ? 12f : -12f;
 
                         // Only the branch that starts avoidance schedules the reset, so there is
@@ -112,11 +112,9 @@ public class archerMove : MonoBehaviour {
                 bool rangeVertical = (Mathf.Abs(_base.transform.position.y - target.y) < 0.45f && _base.transform.position.y < target.y);
 
                 if (!rangeHorizontal || !rangeVertical) {
-                    float moveSpeed = speed;
-
                     // Step uses a fixed 0.018 factor rather than the fixed timestep, so speed 4
                     // moves 0.072 units per FixedUpdate.
-                    transform.position = Vector2.MoveTowards(transform.position, target, moveSpeed * 0.018f);
+                    transform.position = Vector2.MoveTowards(transform.position, target, speed * 0.018f);
                 }
 
                 // Firing needs only vertical alignment within 0.6 and an expired cooldown;
@@ -160,10 +158,10 @@ public class archerMove : MonoBehaviour {
 
         // Direction scaled to length 100 and added to the spawn point, so the projectile's target
         // point lies 100 units out along the shot line.
-        Vector2 to_transform = (target - proj.transform.position).normalized * 100.0f;
+        Vector2 shotLine = (target - proj.transform.position).normalized * 100.0f;
 
         ProjectileShot pscript = proj.GetComponent<ProjectileShot>();
-        pscript.targetPoint = (Vector2)proj.transform.position + to_transform;
+        pscript.targetPoint = (Vector2)proj.transform.position + shotLine;
 
         pscript.PassCharacter(_player);
     }
