@@ -63,13 +63,13 @@ public class CharacterStats : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The hero, boss and minion branches each subtract x once, picked by the isHero and isMinion
+	/// The hero, boss and minion branches each subtract damage once, picked by the isHero and isMinion
 	/// flags; pushdirection is not read here.
 	/// </summary>
-	public void RecieveDamage(float x, float shake, Vector3 pushdirection) {
+	public void RecieveDamage(float damage, float shake, Vector3 pushdirection) {
 		if (isHero) {
-			life -= x;
-			Debug.Log("Damage: " + x);
+			life -= damage;
+			Debug.Log("Damage: " + damage);
 
 
 			// Flash pattern: hidden now, then shown and hidden on timers until it is visible again
@@ -86,7 +86,7 @@ public class CharacterStats : MonoBehaviour {
 			Invoke("SpriteOn", 0.54f);
 
 			// Hits above 1 point play a different pain sound than hits of 1 or less.
-			if (x > 1) {
+			if (damage > 1) {
 				_controller.PlayPainSound(false);
 			}
 			else {
@@ -108,8 +108,8 @@ public class CharacterStats : MonoBehaviour {
 		}
 
 		if (!isHero && !isMinion) {
-			life -= x;
-			Debug.Log("Damage: " + x);
+			life -= damage;
+			Debug.Log("Damage: " + damage);
 			SetBossHealth();
 
 			if (life <= 0) {
@@ -140,8 +140,8 @@ public class CharacterStats : MonoBehaviour {
 
 
 		if (!isHero && isMinion) {
-			life -= x;
-			Debug.Log("Damage: " + x);
+			life -= damage;
+			Debug.Log("Damage: " + damage);
 
 			if (life <= 0) {
 				GetComponent<archerMove>().Die();
