@@ -63,8 +63,8 @@ public class CharacterStats : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The hero, boss and minion branches each subtract damage once, picked by the isHero and isMinion
-	/// flags; pushdirection is not read here.
+	/// The hero, boss and minion branches each subtract damage once, picked by the isHero and
+	/// isMinion flags; pushdirection is not read here.
 	/// </summary>
 	public void RecieveDamage(float damage, float shake, Vector3 pushdirection) {
 		if (isHero) {
