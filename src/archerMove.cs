@@ -89,11 +89,11 @@ public class archerMove : MonoBehaviour {
                 // Probes 6 units from the base toward the player; a hit, or an active avoidance
                 // window, pushes the target 12 more units away so the archer backs off from the
                 // wall.
-                if (Physics2D.Raycast(_base.transform.position, toLeft ? Vector2.right : Vector2.left, 6, groundCollision) || maintainDirection) { // if there's a wall between us and the player, maintain a certain distance from the player
+                if (Physics2D.Raycast(_base.transform.position, toLeft ? Vector2.left : Vector2.right, 6, groundCollision) || maintainDirection) { // if there's a wall between us and the player, maintain a certain distance from the player
                     if (maintainDirection) {
                         // Reuses the side recorded when avoidance began, so the retreat keeps its
                         // direction for the whole window even if the player crosses over.
-                        target.x += maintainDirectionToLeft ? -12f : 12f;
+                        target.x += maintainDirectionToLeft ? 12f : -12f;
                     }
                     else {
                         maintainDirection = true;

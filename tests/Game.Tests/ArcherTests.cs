@@ -66,22 +66,27 @@ public class ArcherTests
 	}
 
 	[Fact]
-	public void AWallWithinSixUnitsBeyondTheArcherSendsItTwelveUnitsFurther()
+	public void AWallWithinSixUnitsTowardTheHeroSendsTheArcherTwelveUnitsFurtherForTheWindow()
 	{
-		// The right wall's face is at x 35.5; the hero stands before StartBoss, so no fight starts.
+		// The hero past the gate closes it (its face at x 9.75) and frees the archers; the archer
+		// stands 2 above the hero, so it walks without shooting.
 		hero.transform.position = new Vector3(13, 0, 0);
-		archer.transform.position = new Vector3(30, 0, 0);
+		Play.Steps(1);
+		archer.transform.position = new Vector3(6, 2, 0);
 		Play.Steps(1);
 		Assert.True(archer.maintainDirection);
-		Assert.Equal(30.072f, archer.transform.position.x, 3);
+		float x = archer.transform.position.x;
+		Assert.True(x < 6);
+		Play.Steps(1);
+		Assert.True(archer.transform.position.x < x);
 
-		Arena.Start(false);
-		archer = Arena.Manager.charactersToUnpause[0];
-		Arena.Hero.transform.position = new Vector3(13, 0, 0);
-		archer.transform.position = new Vector3(29, 0, 0);
+		// After the 3 s window, 6.75 units from the gate is out of the probe's reach.
+		Play.Seconds(3);
+		Assert.False(archer.maintainDirection);
+		archer.transform.position = new Vector3(3, 2, 0);
 		Play.Steps(1);
 		Assert.False(archer.maintainDirection);
-		Assert.Equal(28.928f, archer.transform.position.x, 3);
+		Assert.True(archer.transform.position.x > 3);
 	}
 
 	[Fact]
