@@ -107,7 +107,8 @@ public class CharacterStats : MonoBehaviour {
 			}
 		}
 
-		if (!isHero && !isMinion) {
+		// A dead boss takes no more hits, so Die, YouWin and the death sound run once.
+		if (!isHero && !isMinion && !_enemyscript.dead) {
 			life -= damage;
 			Debug.Log("Damage: " + damage);
 			SetBossHealth();

@@ -43,6 +43,8 @@ public class BossTests
 		Assert.Equal(0f, stats.bossHealth.fillAmount);
 		Assert.True(Play.Part<Animator>(boss, "Graphics").GetBool("dead"));
 		Assert.Equal("BossDie", Play.Clips(boss).Last());
+		stats.RecieveDamage(2, 0, Vector3.zero);
+		Assert.Single(Play.Clips(boss), "BossDie");
 		Assert.Equal(0.5f, Time.timeScale);
 		Play.Seconds(1.96f);
 		Assert.False(manager.winGameBackground.gameObject.activeSelf);
