@@ -255,7 +255,7 @@ public class movement : MonoBehaviour {
 		_anim.SetBool("attack", isAttacking);
 
 		if (!mouseControl) {
-			Vector2 input = new Vector2(Input.GetAxisRaw("Horizontal"), Input.GetAxisRaw("Vertical"));
+			Vector2 input = canMove ? new Vector2(Input.GetAxisRaw("Horizontal"), Input.GetAxisRaw("Vertical")) : Vector2.zero;
 			float targetSpeed = moveSpeed;
 			
 			// Diagonal input is scaled by 0.7071 (about 1/sqrt 2) so diagonal speed equals
@@ -271,7 +271,7 @@ public class movement : MonoBehaviour {
 			velocity.x = Mathf.SmoothDamp(velocity.x, targetVelocityX, ref velocityXSmoothing, accelTime);
 			velocity.y = Mathf.SmoothDamp(velocity.y, targetVelocityY, ref velocityYSmoothing, accelTime);
 
-			_anim.SetFloat("speed", 1);
+			_anim.SetFloat("speed", (input.x != 0 || input.y != 0) ? 1 : 0);
 
 			if (canFlip) {
 				if (input.x > 0 && !facingRight) {

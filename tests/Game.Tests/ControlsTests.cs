@@ -35,6 +35,26 @@ public class OlderControlsTests
 	}
 
 	[Fact]
+	public void TheKeyboardHeroIdlesWithoutKeysAndStandsForTheSwing()
+	{
+		Animator anim = Play.Part<Animator>(hero, "Graphics");
+		Play.Steps(1);
+		Assert.Equal(0f, anim.GetFloat("speed"));
+		Host.Hold(KeyCode.D);
+		Play.Steps(5);
+		Assert.Equal(1f, anim.GetFloat("speed"));
+
+		// Movement stops 0.2 s after the click and comes back 0.8 s after it.
+		Play.Press(KeyCode.Mouse0);
+		Play.Seconds(0.5f);
+		float stood = X;
+		Play.Seconds(0.2f);
+		Assert.Equal(stood, X, 2);
+		Play.Seconds(0.3f);
+		Assert.True(X > stood + 0.5f);
+	}
+
+	[Fact]
 	public void ClicksSwingRollAndThrowASpear()
 	{
 		GameObject boss = Arena.Boss;
