@@ -24,7 +24,7 @@ public class GameManager : MonoBehaviour {
     public GameObject _restartPanel;
     public archerMove[] charactersToUnpause;
     public CameraShake _camShake;
-	Color opacity = Color.black;
+	Color opacity = new Color(0, 0, 0, 0);
 	public Transform arenaCenter;
     public Transform startBoss;
 

@@ -159,6 +159,7 @@ public class HeroTests
 		stats.RecieveDamage(8, 0, Vector3.zero);
 		Assert.True(manager.endGameBackground.gameObject.activeSelf);
 		float alpha = manager.endGameBackground.color.a;
+		Assert.InRange(alpha, 0f, 0.05f);
 		Play.Seconds(0.6f);
 		Assert.True(manager.endGameBackground.color.a > alpha + 0.4f);
 		Assert.False(manager.winGameBackground.gameObject.activeSelf);
