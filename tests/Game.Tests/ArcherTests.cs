@@ -75,10 +75,10 @@ public class ArcherTests
 		archer.transform.position = new Vector3(6, 2, 0);
 		Play.Steps(1);
 		Assert.True(archer.maintainDirection);
-		float x = archer.transform.position.x;
-		Assert.True(x < 6);
+		// One 0.072 step toward x 13 - 6 - 12 = -5, on this step and the next.
+		Assert.Equal(5.929f, archer.transform.position.x, 3);
 		Play.Steps(1);
-		Assert.True(archer.transform.position.x < x);
+		Assert.Equal(5.858f, archer.transform.position.x, 3);
 
 		// After the 3 s window, 6.75 units from the gate is out of the probe's reach.
 		Play.Seconds(3);
@@ -86,7 +86,7 @@ public class ArcherTests
 		archer.transform.position = new Vector3(3, 2, 0);
 		Play.Steps(1);
 		Assert.False(archer.maintainDirection);
-		Assert.True(archer.transform.position.x > 3);
+		Assert.Equal(3.064f, archer.transform.position.x, 3);
 	}
 
 	[Fact]
